@@ -104,5 +104,7 @@ public class BradavikModule : EverestModule
     }
     public override void Unload()
     {
+        On.Celeste.Textbox.Say -= Textbox_Say;
+        On.Celeste.Textbox.Update -= Textbox_Update;
     }
 }

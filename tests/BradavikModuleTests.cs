@@ -7,22 +7,20 @@ using Xunit;
 
 namespace Celeste.Mod.Bradavik.Tests;
 
-public class BradavikModuleTests
+public class BradavikModuleTests : IDisposable
 {
     private const string Named = "Priravia_Test_TheoCrystal";
     private readonly Player player = new();
 
-    static BradavikModuleTests()
-    {
-        Everest.Register(new BradavikModule());
-    }
-
     public BradavikModuleTests()
     {
+        Everest.Register(new BradavikModule());
         Textbox.Dialogs[Named] = Textbox.Dialogs["Other"] = ["1", "2", "3"];
         Engine.Scene = new Level();
         Engine.Scene.Add(player);
     }
+
+    public void Dispose() => BradavikModule.Instance.Unload();
 
     // The player confirms each page; returns the last index and the player's death.
     private (int, bool) Say(string dialog)
@@ -53,5 +51,12 @@ public class BradavikModuleTests
         say.MoveNext();
         ((IDisposable)say).Dispose();
         Assert.True(player.Dead);
+    }
+
+    [Fact]
+    public void AfterUnloadNamedWaitsForEveryConfirm()
+    {
+        BradavikModule.Instance.Unload();
+        Assert.Equal((3, false), Say(Named));
     }
 }
