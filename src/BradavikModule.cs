@@ -88,13 +88,13 @@ public class BradavikModule : EverestModule
             currentDialogId = null;
             if (dialogId == "Priravia_Test_TheoCrystal")
             {
-                MyActionAfterDialog(dialogId);
+                KillPlayer(dialogId);
             }
         }
     }
 
 
-    private static void MyActionAfterDialog(string id)
+    private static void KillPlayer(string id)
     {
         // Does nothing when the scene is not a level or no player is tracked.
         if (Engine.Scene is Level level && level.Tracker.GetEntity<Player>() is Player player)
