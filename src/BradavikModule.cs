@@ -51,7 +51,7 @@ public class BradavikModule : EverestModule
         // Only this one conversation is auto-closed, and every other textbox updates normally.
         if (currentDialogId != "Priravia_Test_TheoCrystal") return;
         // Closes once the last page is showing and waiting; with 3 nodes, index 2 qualifies.
-        if (self.index >= self.Nodes.Count - 1 && self.waitingForInput == true)
+        if (self.index >= self.Nodes.Count - 1 && self.waitingForInput)
         {
             self.Close();
         }
@@ -65,8 +65,7 @@ public class BradavikModule : EverestModule
     {
         currentDialogId = dialogId;
 
-        var wrapped = orig(dialogId, lines);
-        return WrappedSayEnumerator(wrapped, dialogId);
+        return WrappedSayEnumerator(orig(dialogId, lines), dialogId);
     }
 
     private static System.Collections.IEnumerator WrappedSayEnumerator(
