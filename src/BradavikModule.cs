@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using Celeste;
 using Celeste.Mod;
 using Monocle;
-using MonoMod.Cil;
-using MonoMod.Utils;
 
 namespace Celeste.Mod.Bradavik;
 

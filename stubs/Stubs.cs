@@ -1,23 +1,9 @@
 /*
- * Plain stand-in of the game, Monocle, Everest, its On.* hooks and MonoMod: what the mod calls.
+ * Plain stand-in of the game, Monocle, Everest and its On.* hooks: what the mod calls.
  */
 using System.Collections;
 using Microsoft.Xna.Framework;
 using Monocle;
-
-namespace MonoMod.Cil
-{
-    public class ILContext
-    {
-    }
-}
-
-namespace MonoMod.Utils
-{
-    public class DynamicData
-    {
-    }
-}
 
 namespace Celeste.Mod
 {
