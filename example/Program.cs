@@ -16,7 +16,8 @@ Textbox.Dialogs[args[0]] = args[1..].ToList();
 for (IEnumerator say = Textbox.Say(args[0]); say.MoveNext(); Engine.Scene.Update())
 {
     Textbox textbox = Engine.Scene.Tracker.GetEntity<Textbox>();
-    if (Textbox.Confirm = textbox.waitingForInput)
+    Textbox.Confirm = textbox.waitingForInput;
+    if (Textbox.Confirm)
     {
         Console.WriteLine(textbox.Nodes[textbox.index]);
     }
